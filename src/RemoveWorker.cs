@@ -1,0 +1,20 @@
+using PELDEBEX.Client.Framework.Note.Action.EventArgs;
+using PELDEBEX.Library.BaseTreeList;
+using PELDEBEX.Library.BaseWorker;
+using PELDEBEX.ServerCluster.Common;
+using PELDEBEX.ServerCluster.Note;
+
+namespace PELDEBEX.Client.Note.LogPanel
+{
+    /// <summary>
+    /// Removes notes; all behaviour comes from the base worker for the Note item type.
+    /// </summary>
+    public class RemoveWorker : PELDEBEX.Library.BaseWorker.RemoveWorker<NewNoteEventArgs>
+    {
+        public RemoveWorker(ctrlBaseTreeList<NewNoteEventArgs> treeList)
+        {
+            m_treeList = treeList;
+            m_itemType = ItemType.Note;
+        }
+    }
+}
