@@ -66,12 +66,12 @@ namespace PELDEBEX.Client.Note.LogPanel
         /// </summary>
         protected override DataObject GetDragObj(IList<NewNoteEventArgs> args)
         {
-            NewNoteEventArgs[] newNoteEventArgses = new NewNoteEventArgs[args.Count];
+            NewNoteEventArgs[] items = new NewNoteEventArgs[args.Count];
             for (int i = 0; i < args.Count; i++)
             {
-                newNoteEventArgses[i] = args[i];
+                items[i] = args[i];
             }
-            NoteDragItem data = new NoteDragItem("Note.LogPanel.Modules.ctrlNoteLog", newNoteEventArgses);
+            NoteDragItem data = new NoteDragItem("Note.LogPanel.Modules.ctrlNoteLog", items);
 
             DataObject dataObject = new DataObject();
             // Stored under the NoteDragItem type, so drop targets must look it up by that type.
