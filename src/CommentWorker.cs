@@ -33,9 +33,7 @@ namespace PELDEBEX.Client.Note.LogPanel
         {
             // The returned note replaces the local copy so later actions see the server's state
             // after the comment.
-            PELDEBEX.ServerCluster.Note.Note note = m_itemDB.Update(args.Note, itemNew);
-
-            args.Note = note;
+            args.Note = m_itemDB.Update(args.Note, itemNew);
 
             return args;
         }

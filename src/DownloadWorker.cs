@@ -31,9 +31,7 @@ namespace PELDEBEX.Client.Note.LogPanel
                 m_itemDB.OnProgress += m_itemDB_OnProgress;
             try
             {
-                NoteLong item = m_itemDB.Read(args.ItemId, true);
-
-                return item.TempLoc;
+                return m_itemDB.Read(args.ItemId, true).TempLoc;
             }
             finally
             {

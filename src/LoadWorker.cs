@@ -46,9 +46,8 @@ namespace PELDEBEX.Client.Note.LogPanel
         /// </summary>
         public NewNoteEventArgs GetArgs(NoteUser item)
         {
-            NewNoteEventArgs args = new NewNoteEventArgs(new PELDEBEX.ServerCluster.Note.Note(item), item.OwnerId, item.ItemNewIsKnown,
+            return new NewNoteEventArgs(new PELDEBEX.ServerCluster.Note.Note(item), item.OwnerId, item.ItemNewIsKnown,
                 item.ItemNewIsRead, item.ItemNewTimestamp);
-            return args;
         }
     }
 }

@@ -30,8 +30,7 @@ namespace PELDEBEX.Client.Note.LogPanel
             {
                 // The id returned is whoever holds the note after the request, which is this user
                 // only when the check-out succeeded; _RunAfter relies on that value.
-                Guid checkoutUserId = CheckOut(downloadArg.Note.Id);
-                downloadArg.Note.CheckoutUserId = checkoutUserId;
+                downloadArg.Note.CheckoutUserId = CheckOut(downloadArg.Note.Id);
                 // Clearing the path before the update event is raised keeps a path from an earlier
                 // open from being shown for this note before the download fills it in again.
                 downloadArg.BinaryFilePath = null;
@@ -61,9 +60,7 @@ namespace PELDEBEX.Client.Note.LogPanel
                 m_itemDB.OnProgress += m_itemDB_OnProgress;
             try
             {
-                NoteLong item = m_itemDB.Read(args.ItemId, true);
-
-                return item.TempLoc;
+                return m_itemDB.Read(args.ItemId, true).TempLoc;
             }
             finally
             {
