@@ -40,7 +40,7 @@ namespace PELDEBEX.Client.Note.LogPanel
             }
         }
 
-       void m_itemDB_OnProgress(object sender, FileTransferEventArgs args)
+        void m_itemDB_OnProgress(object sender, FileTransferEventArgs args)
         {
             OnWorkerProgress(args.BytesTransferred, args.BytesTotal, args.Message);
         }
